@@ -4,6 +4,171 @@ using System.Windows.Forms;
 internal unsafe partial class CEngine
 {
   /// <summary>
+  /// Creates the GL context on the picture box's window and sets the state every frame starts
+  /// from; the context is left not current.
+  /// </summary>
+  public CEngine(CConfig Config, PictureBox pic3D, CRichTextBox txtConsole)
+  {
+    this.Config = Config;
+    this.txtConsole = txtConsole;
+
+    hWND = (HWND__*)pic3D.Handle.ToPointer();
+    hDC = Win32.GetDC(hWND);
+
+    tagPIXELFORMATDESCRIPTOR Pfd = new tagPIXELFORMATDESCRIPTOR();
+    Pfd.nSize = (ushort)sizeof(tagPIXELFORMATDESCRIPTOR);
+    Pfd.nVersion = 1;
+    Pfd.dwFlags = Win32.PFD_DRAW_TO_WINDOW | Win32.PFD_SUPPORT_OPENGL | Win32.PFD_DOUBLEBUFFER;
+    Pfd.iPixelType = Win32.PFD_TYPE_RGBA;
+    Pfd.cColorBits = Config.bColorBits;
+    Pfd.cDepthBits = Config.bDepthBits;
+    Pfd.iLayerType = Win32.PFD_MAIN_PLANE;
+
+    Win32.SetPixelFormat(hDC, Win32.ChoosePixelFormat(hDC, &Pfd), &Pfd);
+    hGLRC = Win32.wglCreateContext(hDC);
+
+    MakeCurrent();
+
+    Win32.glClearColor(Config.cBackColor.R, Config.cBackColor.G, Config.cBackColor.B, Config.cBackColor.A);
+    Win32.glDepthFunc(Win32.GL_LEQUAL);
+    Win32.glShadeModel(Win32.GL_SMOOTH);
+    // The loader winds each face counter-clockwise as seen from inside its brush, so the faces
+    // seen from outside are the back faces and the front faces are the ones culled.
+    Win32.glCullFace(Win32.GL_FRONT);
+    Win32.glHint(Win32.GL_PERSPECTIVE_CORRECTION_HINT, Win32.GL_NICEST);
+
+    Color4f cFogColor = Config.cFogColor;
+    Win32.glFogi(Win32.GL_FOG_MODE, Config.eFogMode == FogMode.Exp ? Win32.GL_EXP : Config.eFogMode == FogMode.Exp2 ? Win32.GL_EXP2 : Win32.GL_LINEAR);
+    Win32.glFogfv(Win32.GL_FOG_COLOR, (float*)&cFogColor);
+    Win32.glFogf(Win32.GL_FOG_DENSITY, Config.fFogDensity);
+    Win32.glFogf(Win32.GL_FOG_START, Config.fFogStart);
+    Win32.glFogf(Win32.GL_FOG_END, Config.fFogEnd);
+
+    // Two directional lights in eye space: one from the viewer, a weaker one from above.
+    float* fLight = stackalloc float[4];
+    SetFloats(fLight, 0.2f, 0.2f, 0.2f, 1);
+    Win32.glLightfv(Win32.GL_LIGHT0, Win32.GL_AMBIENT, fLight);
+    SetFloats(fLight, 0.8f, 0.8f, 0.8f, 1);
+    Win32.glLightfv(Win32.GL_LIGHT0, Win32.GL_DIFFUSE, fLight);
+    SetFloats(fLight, 0, 0, 1, 0);
+    Win32.glLightfv(Win32.GL_LIGHT0, Win32.GL_POSITION, fLight);
+    SetFloats(fLight, 0.3f, 0.3f, 0.3f, 1);
+    Win32.glLightfv(Win32.GL_LIGHT1, Win32.GL_DIFFUSE, fLight);
+    SetFloats(fLight, 0, 1, 0, 0);
+    Win32.glLightfv(Win32.GL_LIGHT1, Win32.GL_POSITION, fLight);
+    SetFloats(fLight, 1, 1, 1, 1);
+    Win32.glMaterialfv(Win32.GL_FRONT_AND_BACK, Win32.GL_AMBIENT_AND_DIFFUSE, fLight);
+
+    BuildFont("Courier New");
+
+    txtConsole.Print("GL vendor: " + new string((sbyte*)Win32.glGetString(Win32.GL_VENDOR)) + "\n", System.Drawing.Color.Black);
+    txtConsole.Print("GL renderer: " + new string((sbyte*)Win32.glGetString(Win32.GL_RENDERER)) + "\n", System.Drawing.Color.Black);
+    txtConsole.Print("GL version: " + new string((sbyte*)Win32.glGetString(Win32.GL_VERSION)) + "\n", System.Drawing.Color.Black);
+
+    MakeNotCurrent();
+
+    Camera = new CCamera(Config);
+    Frustum = Win32.InitFrustum((CFrustum*)System.Runtime.InteropServices.Marshal.AllocHGlobal(sizeof(CFrustum)).ToPointer());
+  }
+
+  private static void SetFloats(float* fValues, float f0, float f1, float f2, float f3)
+  {
+    fValues[0] = f0;
+    fValues[1] = f1;
+    fValues[2] = f2;
+    fValues[3] = f3;
+  }
+
+  /// <summary>
+  /// Viewport and perspective for a view of the given size in pixels.
+  /// </summary>
+  public void Resize(int iWidth, int iHeight)
+  {
+    MakeCurrent();
+
+    Win32.glViewport(0, 0, iWidth, iHeight);
+    Win32.glMatrixMode(Win32.GL_PROJECTION);
+    Win32.glLoadIdentity();
+    Win32.gluPerspective(Config.fFrustumFieldOfView, (double)iWidth / iHeight, Config.fFrustumZNear, Config.fFrustumZFar);
+    Win32.glMatrixMode(Win32.GL_MODELVIEW);
+    Win32.glLoadIdentity();
+
+    MakeNotCurrent();
+
+    Win32.SetAspect(Frustum, (float)iWidth / iHeight);
+    Win32.SetWidth(Frustum, iWidth);
+    Win32.SetHeight(Frustum, iHeight);
+  }
+
+  public void SetMousePosition(int iX, int iY)
+  {
+    vMouseNew.X = iX;
+    vMouseNew.Y = iY;
+  }
+
+  /// <summary>
+  /// Hands a loaded world to the engine: the old textures go, the new ones are loaded and the
+  /// faces' texture coordinates set.
+  /// </summary>
+  public void SetWorld(CWorld World, CTextureManager TextureManager)
+  {
+    DestroyTextures();
+
+    this.World = World;
+    this.TextureManager = TextureManager;
+    HighlightObject = null;
+
+    MakeCurrent();
+    TextureManager.LoadTextures(World);
+    World.UpdateTexCoords(TextureManager);
+    MakeNotCurrent();
+  }
+
+  /// <summary>
+  /// The mouse turns the view while the left button is held; W/S and Up/Down move forward and
+  /// back, A/D and Left/Right sideways, faster while Shift is held.
+  /// </summary>
+  private void MoveCamera()
+  {
+    Camera.UpdateTimeElapsed();
+
+    if (bMousePressed)
+      Camera.Turn(vMouseNew.X - vMouseOld.X, vMouseNew.Y - vMouseOld.Y);
+
+    vMouseOld = vMouseNew;
+
+    float fDistance = Config.fCameraSpeed * Camera.GetTimeElapsed() * (bShift ? Config.fCameraBoost : 1);
+
+    Camera.Move(((bW || bUp) ? fDistance : 0) - ((bS || bDown) ? fDistance : 0), ((bD || bRight) ? fDistance : 0) - ((bA || bLeft) ? fDistance : 0));
+  }
+
+  /// <summary>
+  /// Frames per second, the world's brushes and the brushes culled this frame, top-left.
+  /// </summary>
+  private void DrawInfo()
+  {
+    Win32.glColor4f(Config.cForeColor.R, Config.cForeColor.G, Config.cForeColor.B, Config.cForeColor.A);
+
+    DrawText(4, 14, "FPS: " + Camera.GetFPS().ToString("0"));
+    DrawText(4, 28, "Brushes: " + World.GetBrushCount().ToString());
+    DrawText(4, 42, "Culled: " + Win32.GetCounter(Frustum).ToString());
+  }
+
+  private void DrawText(int iX, int iY, string sText)
+  {
+    byte[] Text = System.Text.Encoding.ASCII.GetBytes(sText);
+
+    Win32.glRasterPos2i(iX, iY);
+    Win32.glPushAttrib(Win32.GL_LIST_BIT);
+    Win32.glListBase(iFontBase - 32);
+
+    fixed (byte* pText = Text)
+      Win32.glCallLists(Text.Length, Win32.GL_UNSIGNED_BYTE, pText);
+
+    Win32.glPopAttrib();
+  }
+
+  /// <summary>
   /// Font lists need the context current; texture cleanup makes it current itself. Context deletion
   /// comes after releasing the DC.
   /// </summary>
@@ -53,6 +218,10 @@ internal unsafe partial class CEngine
   /// </summary>
   public void EnterRenderLoop()
   {
+    // A loop already running (this call came through its DoEvents) or no world: nothing to start.
+    if (bRender || World == null)
+      return;
+
     bRender = true;
     PreRenderLoop();
 

@@ -5,6 +5,59 @@ using System.Collections;
 /// </summary>
 internal unsafe class CEntity : CWorldObject
 {
+  public CEntity(CConfig Config) : base(Config)
+  {
+    ArgVals = new ArrayList();
+    Brushes = new ArrayList();
+  }
+
+  /// <summary>
+  /// The value of the first property named sArg, or null when there is none.
+  /// </summary>
+  public string GetValue(string sArg)
+  {
+    for (int I = 0; I < ArgVals.Count; I++)
+    {
+      if (((CArgVal)ArgVals[I]).GetArg() == sArg)
+        return ((CArgVal)ArgVals[I]).GetVal();
+    }
+
+    return null;
+  }
+
+  public string GetName()
+  {
+    return GetValue("classname");
+  }
+
+  public void SetColor(byte R, byte G, byte B)
+  {
+    Color.R = R;
+    Color.G = G;
+    Color.B = B;
+  }
+
+  /// <summary>
+  /// Each brush's box around its vertices, then the entity's box around its brushes.
+  /// </summary>
+  public void UpdateBoundingBoxes()
+  {
+    for (int I = 0; I < Brushes.Count; I++)
+    {
+      CBrush Brush = (CBrush)Brushes[I];
+      Brush.UpdateBoundingBox();
+      BoundingBox BrushBox = Brush.GetBoundingBox();
+
+      if (I == 0)
+        Box = BrushBox;
+      else
+      {
+        Box.vNegBound = CBrush.Min(Box.vNegBound, BrushBox.vNegBound);
+        Box.vPosBound = CBrush.Max(Box.vPosBound, BrushBox.vPosBound);
+      }
+    }
+  }
+
   public void AddBrush(CBrush Brush)
   {
     Brushes.Add(Brush);

@@ -75,6 +75,47 @@ partial class CMainForm : Form
     private Splitter splConsole;
     private CRichTextBox txtConsole;
 
+    /// <summary>
+    /// Loads a MAP into a new world and hands it to the engine; on failure the world already shown
+    /// stays. The first world loaded starts the render loop, which then runs until Exit.
+    /// </summary>
+    private void LoadWorld(string sFile)
+    {
+        CWorld World = new CWorld(Config);
+        CTextureManager TextureManager = new CTextureManager(Config, txtConsole);
+
+        if (!MAPLoader.LoadMAPFile(sFile, World, TextureManager))
+            return;
+
+        txtConsole.Print(" done.\n", Color.Green);
+
+        World.UpdateBrushCount();
+        World.UpdateBoundingBoxes();
+        World.UpdateColors();
+
+        Engine.SetWorld(World, TextureManager);
+
+        BuildTree(World);
+        AddRecentFile(sFile);
+        UpdateRecentFiles();
+
+        barStatusMain.Text = sFile;
+
+        Engine.EnterRenderLoop();
+    }
+
+    /// <summary>
+    /// Stops the render loop, releases GL and closes the form, which ends the program.
+    /// </summary>
+    private void Exit()
+    {
+        Engine.ExitRenderLoop();
+        Engine.Destroy();
+
+        bCloseing = true;
+        Close();
+    }
+
     private void LoadPointFile(string sFileName)
     {
         CPointFile PointFile = null;
@@ -500,6 +541,36 @@ partial class CMainForm : Form
         cmdMipTrilinear.Checked = true;
         cmdMipIsotropic.Checked = false;
         cmdMipAnisotropic.Checked = false;
+
+        Engine.UpdateTextureFilter();
+    }
+
+    private void cmdMipIsotropic_Click(object sender, EventArgs e)
+    {
+        Config.eTextureFilter = TextureFilter.MipIsotropic;
+        cmdNearest.Checked = false;
+        cmdLinear.Checked = false;
+        cmdMipNearest.Checked = false;
+        cmdMipLinear.Checked = false;
+        cmdMipBilinear.Checked = false;
+        cmdMipTrilinear.Checked = false;
+        cmdMipIsotropic.Checked = true;
+        cmdMipAnisotropic.Checked = false;
+
+        Engine.UpdateTextureFilter();
+    }
+
+    private void cmdMipAnisotropic_Click(object sender, EventArgs e)
+    {
+        Config.eTextureFilter = TextureFilter.MipAnisotropic;
+        cmdNearest.Checked = false;
+        cmdLinear.Checked = false;
+        cmdMipNearest.Checked = false;
+        cmdMipLinear.Checked = false;
+        cmdMipBilinear.Checked = false;
+        cmdMipTrilinear.Checked = false;
+        cmdMipIsotropic.Checked = false;
+        cmdMipAnisotropic.Checked = true;
 
         Engine.UpdateTextureFilter();
     }

@@ -12,6 +12,11 @@ internal unsafe sealed class CPointFile
     Vertices = (Vertex3f*)System.Runtime.InteropServices.Marshal.AllocHGlobal(sizeof(Vertex3f) * iNumPoints).ToPointer();
   }
 
+  public Vertex3f* GetVertices()
+  {
+    return Vertices;
+  }
+
   public unsafe void DrawPoints()
   {
     if (!Config.bDrawPointFile)

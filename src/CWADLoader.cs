@@ -1,6 +1,42 @@
 internal unsafe class CWADLoader
 {
   /// <summary>
+  /// Reads a WAD3 file: every mip texture (lump type 0x43) in its directory is offered to the
+  /// texture manager by name. False when the file cannot be mapped or is not a WAD3.
+  /// </summary>
+  public static bool LoadWAD(string sFile, CTextureManager TextureManager)
+  {
+    System.IntPtr hFileName = System.Runtime.InteropServices.Marshal.StringToHGlobalAnsi(sFile);
+    void* pView;
+    uint dwFileSize;
+
+    bool bMapped = MapFile((sbyte*)hFileName.ToPointer(), &pView, &dwFileSize);
+    System.Runtime.InteropServices.Marshal.FreeHGlobal(hFileName);
+
+    if (!bMapped)
+      return false;
+
+    byte* pData = (byte*)pView;
+    bool bWAD3 = dwFileSize >= 12 && pData[0] == 'W' && pData[1] == 'A' && pData[2] == 'D' && pData[3] == '3';
+
+    if (bWAD3)
+    {
+      int iLumps = *(int*)(pData + 4);
+      byte* pEntry = pData + *(int*)(pData + 8);
+
+      // Each 32-byte entry: offset, disk size, size, type, compression, two pad bytes, name.
+      for (int I = 0; I < iLumps; I++, pEntry += 32)
+      {
+        if (pEntry[12] == 0x43)
+          TextureManager.LoadTexture(new string((sbyte*)pEntry + 16, 0, 16).Split('\0')[0], pData + *(int*)pEntry);
+      }
+    }
+
+    Win32.UnmapViewOfFile(pView);
+    return bWAD3;
+  }
+
+  /// <summary>
   /// Maps the whole file read-only and writes the view address and size through the optional out
   /// pointers.
   /// </summary>
@@ -42,12 +78,11 @@ internal unsafe class CWADLoader
     // UnmapViewOfFile.
     Win32.CloseHandle(hFileMapping);
 
-    // The address is stored as 32 bits, so this assumes a 32-bit process.
     if (pView != null)
-      *((int*)pView) = (int)hFileView;
+      *pView = hFileView;
 
     if (pdwFileSize != null)
-      *((int*)pdwFileSize) = (int)dwFileSize;
+      *pdwFileSize = dwFileSize;
 
     return true;
   }

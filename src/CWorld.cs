@@ -6,6 +6,11 @@ using System.Collections;
 /// </summary>
 internal sealed class CWorld : CWorldObject
 {
+  public CWorld(CConfig Config) : base(Config)
+  {
+    Entities = new ArrayList();
+  }
+
   public void AddEntity(CEntity Entity)
   {
     Entities.Add(Entity);
@@ -174,6 +179,19 @@ internal sealed class CWorld : CWorldObject
 
     for (int I = 0; I < Entities.Count; I++)
       ((CEntity)Entities[I]).Highlight(true);
+  }
+
+  /// <summary>
+  /// Draws every face's edges over the scene in the outline colour.
+  /// </summary>
+  public void Outline()
+  {
+    Win32.glDisable(Win32.GL_TEXTURE_2D);
+    Win32.glDisable(Win32.GL_LIGHTING);
+    Win32.glColor4f(Config.cOutlineColor.R, Config.cOutlineColor.G, Config.cOutlineColor.B, Config.cOutlineColor.A);
+
+    for (int I = 0; I < Entities.Count; I++)
+      ((CEntity)Entities[I]).Outline();
   }
 
   private int iBrushCount;

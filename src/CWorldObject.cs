@@ -12,5 +12,15 @@ internal abstract class CWorldObject
   {
   }
 
+  /// <summary>
+  /// The state every highlight draws in: no texture, no lighting, the highlight colour.
+  /// </summary>
+  protected void PrepareHighlight()
+  {
+    Win32.glDisable(Win32.GL_TEXTURE_2D);
+    Win32.glDisable(Win32.GL_LIGHTING);
+    Win32.glColor4f(Config.cHighlightColor.R, Config.cHighlightColor.G, Config.cHighlightColor.B, Config.cHighlightColor.A);
+  }
+
   protected CConfig Config;
 }

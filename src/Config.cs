@@ -27,6 +27,45 @@ enum TextureFilter
 
 class CConfig
 {
+    public CConfig()
+    {
+        iRecentMAPCount = 8;
+
+        bColorBits = 32;
+        bDepthBits = 24;
+
+        cBackColor = new Color4f(0.0f, 0.0f, 0.0f, 1.0f);
+        cForeColor = new Color4f(1.0f, 1.0f, 1.0f, 1.0f);
+        cHighlightColor = new Color4f(1.0f, 0.0f, 0.0f, 1.0f);
+        cOutlineColor = new Color4f(1.0f, 1.0f, 0.0f, 1.0f);
+
+        fFrustumFieldOfView = 90.0f;
+        fFrustumZNear = 4.0f;
+        fFrustumZFar = 32768.0f;
+
+        bFog = false;
+        cFogColor = cBackColor;
+        fFogDensity = 0.0005f;
+        fFogStart = 512.0f;
+        fFogEnd = 4096.0f;
+        eFogMode = FogMode.Linear;
+
+        bInvertCamera = false;
+        fCameraSpeed = 0.5f;
+        fCameraBoost = 4.0f;
+
+        bDrawSpecialTextures = false;
+        bDrawSelection = true;
+        bDrawPointFile = true;
+        bOutlineScene = false;
+        bLightScene = false;
+
+        eRenderMode = RenderMode.Textured;
+        eTextureFilter = TextureFilter.MipTrilinear;
+
+        sHalfLifePath = System.Configuration.ConfigurationManager.AppSettings["HalfLifePath"];
+    }
+
     /// <summary>
     /// Largest number of entries UpdateRecentFiles keeps in the recent-file list.
     /// </summary>

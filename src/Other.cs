@@ -102,3 +102,79 @@ internal class Vector
 
     public float X, Y, Z;
 }
+
+[StructLayout(LayoutKind.Sequential)]
+internal struct Vertex2f
+{
+    public float X, Y;
+};
+
+[StructLayout(LayoutKind.Sequential)]
+internal struct Vertex3f
+{
+    public float X, Y, Z;
+};
+
+[StructLayout(LayoutKind.Sequential)]
+internal struct Vertex2i
+{
+    public int X, Y;
+};
+
+[StructLayout(LayoutKind.Sequential)]
+internal struct Color3uc
+{
+    public byte R, G, B;
+};
+
+[StructLayout(LayoutKind.Sequential)]
+internal struct Color4f
+{
+    public Color4f(float R, float G, float B, float A) { this.R = R; this.G = G; this.B = B; this.A = A; }
+    public float R, G, B, A;
+};
+
+// Opaque handles: only pointers to them are passed around.
+internal struct HDC__ { public int unused; };
+internal struct HGLRC__ { public int unused; };
+internal struct HWND__ { public int unused; };
+internal struct HFONT__ { public int unused; };
+
+[StructLayout(LayoutKind.Sequential)]
+internal struct tagRECT
+{
+    public int left, top, right, bottom;
+};
+
+[StructLayout(LayoutKind.Sequential)]
+internal struct tagPIXELFORMATDESCRIPTOR
+{
+    public ushort nSize, nVersion;
+    public uint dwFlags;
+    public byte iPixelType, cColorBits, cRedBits, cRedShift, cGreenBits, cGreenShift, cBlueBits, cBlueShift;
+    public byte cAlphaBits, cAlphaShift, cAccumBits, cAccumRedBits, cAccumGreenBits, cAccumBlueBits, cAccumAlphaBits;
+    public byte cDepthBits, cStencilBits, cAuxBuffers, iLayerType, bReserved;
+    public uint dwLayerMask, dwVisibleMask, dwDamageMask;
+};
+
+[StructLayout(LayoutKind.Sequential)]
+internal unsafe struct _SECURITY_ATTRIBUTES
+{
+    public uint nLength;
+    public void* lpSecurityDescriptor;
+    public int bInheritHandle;
+};
+
+/// <summary>
+/// The view's aspect and size, its six clip planes (a, b, c, d each) and the brushes culled this
+/// frame, at the byte offsets Win32's frustum helpers read.
+/// </summary>
+[StructLayout(LayoutKind.Sequential)]
+internal unsafe struct CFrustum
+{
+    public float fAspect;
+    public float fWidth;
+    public float fHeight;
+    public fixed float fPlanes[24];
+    public int iBrushesCulled;
+};
