@@ -48,11 +48,11 @@ internal unsafe partial class CEngine
     float* fLight = stackalloc float[4];
     SetFloats(fLight, 0.2f, 0.2f, 0.2f, 1);
     Win32.glLightfv(Win32.GL_LIGHT0, Win32.GL_AMBIENT, fLight);
-    SetFloats(fLight, 0.8f, 0.8f, 0.8f, 1);
+    SetFloats(fLight, 0.6f, 0.6f, 0.6f, 1);
     Win32.glLightfv(Win32.GL_LIGHT0, Win32.GL_DIFFUSE, fLight);
     SetFloats(fLight, 0, 0, 1, 0);
     Win32.glLightfv(Win32.GL_LIGHT0, Win32.GL_POSITION, fLight);
-    SetFloats(fLight, 0.3f, 0.3f, 0.3f, 1);
+    SetFloats(fLight, 0.2f, 0.2f, 0.2f, 1);
     Win32.glLightfv(Win32.GL_LIGHT1, Win32.GL_DIFFUSE, fLight);
     SetFloats(fLight, 0, 1, 0, 0);
     Win32.glLightfv(Win32.GL_LIGHT1, Win32.GL_POSITION, fLight);

@@ -591,5 +591,8 @@ partial class CMainForm : Form
     private void cmdAbout_Click(object sender, EventArgs e)
     {
         AboutForm.ShowDialog();
+
+        // Under Mono a dialog that ends by hiding leaves this form disabled.
+        Enabled = true;
     }
 }
