@@ -159,10 +159,10 @@ partial class CMAPLoader
     }
 
     /// <summary>
-    /// Reads the rest of an entity after its {: "key" "value" lines, { ... } brushes and the
-    /// closing }. False for a malformed line or a file that ends inside the entity.
+    /// The next line that is not blank or a comment, trimmed, counting every line read; null at the
+    /// end of the file.
     /// </summary>
-    private bool ReadEntity(StreamReader Input, CEntity Entity, CTextureManager TextureManager)
+    private String ReadLine(StreamReader Input)
     {
         String sLine;
 
@@ -171,9 +171,23 @@ partial class CMAPLoader
             iLine++;
             sLine = sLine.Trim();
 
-            if (sLine.Length == 0 || sLine.StartsWith("//"))
-                continue;
+            if (sLine.Length != 0 && !sLine.StartsWith("//"))
+                return sLine;
+        }
 
+        return null;
+    }
+
+    /// <summary>
+    /// Reads the rest of an entity after its {: "key" "value" lines, { ... } brushes and the
+    /// closing }. False for a malformed line or a file that ends inside the entity.
+    /// </summary>
+    private bool ReadEntity(StreamReader Input, CEntity Entity, CTextureManager TextureManager)
+    {
+        String sLine;
+
+        while ((sLine = ReadLine(Input)) != null)
+        {
             if (sLine == "}")
                 return true;
 
@@ -205,14 +219,8 @@ partial class CMAPLoader
         CMAPFaceManager MAPFaceManager = new CMAPFaceManager();
         String sLine;
 
-        while ((sLine = Input.ReadLine()) != null)
+        while ((sLine = ReadLine(Input)) != null)
         {
-            iLine++;
-            sLine = sLine.Trim();
-
-            if (sLine.Length == 0 || sLine.StartsWith("//"))
-                continue;
-
             if (sLine == "}")
             {
                 Entity.AddBrush(BuildBrush(MAPFaceManager, TextureManager));

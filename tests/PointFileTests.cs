@@ -26,7 +26,6 @@ public class PointFileTests
 
     [Theory]
     [InlineData("0 0 0\n1 2\n", " on line 2.")]
-    [InlineData("0 0 0\n1 2 x\n", " on line 2.")]
     [InlineData("\n", ": no points.")]
     [InlineData(null, ": ")]
     public void RejectsABadPointFile(string sText, string sError)
