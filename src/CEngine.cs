@@ -69,6 +69,7 @@ internal unsafe partial class CEngine
 
     Camera = new CCamera(Config);
     Frustum = Win32.InitFrustum((CFrustum*)System.Runtime.InteropServices.Marshal.AllocHGlobal(sizeof(CFrustum)).ToPointer());
+    Win32.ResetCounter(Frustum);
   }
 
   private static void SetFloats(float* fValues, float f0, float f1, float f2, float f3)

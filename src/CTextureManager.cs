@@ -99,7 +99,7 @@ internal unsafe class CTextureManager
   /// (\sierra\half-life\valve\halflife.wad as HalfLifePath/valve/halflife.wad); null when neither
   /// exists.
   /// </summary>
-  public string FindWAD(string sWAD)
+  private string FindWAD(string sWAD)
   {
     if (File.Exists(sWAD))
       return sWAD;
