@@ -148,6 +148,8 @@ internal unsafe partial class CEngine
   /// </summary>
   private void DrawInfo()
   {
+    // Textured drawing leaves texturing on, which would tint the bitmap font.
+    Win32.glDisable(Win32.GL_TEXTURE_2D);
     Win32.glColor4f(Config.cForeColor.R, Config.cForeColor.G, Config.cForeColor.B, Config.cForeColor.A);
 
     DrawText(4, 14, "FPS: " + Camera.GetFPS().ToString("0"));

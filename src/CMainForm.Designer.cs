@@ -48,7 +48,7 @@ partial class CMainForm
 
     private void InitializeComponent()
     {
-        cmdOpen = new MenuItem("&Open...", new EventHandler(cmdOpen_Click), Shortcut.CtrlO);
+        cmdOpen = new MenuItem("&Open...", new EventHandler(cmdOpen_Click));
         cmdFileSep1 = new MenuItem("-");
         cmdRecentFiles = new MenuItem("&Recent Files");
         cmdFileSep2 = new MenuItem("-");

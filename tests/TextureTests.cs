@@ -9,6 +9,9 @@ public class TextureTests
     [DllImport("libGL.so.1")]
     static extern unsafe void glGetTexParameteriv(uint target, uint name, int* value);
 
+    [DllImport("libGL.so.1")]
+    static extern unsafe void glReadPixels(int x, int y, int width, int height, uint format, uint type, byte* pixels);
+
     /// <summary>
     /// A WAD3 of mip textures, each a checker of palette colours 0 and 1.
     /// </summary>
@@ -93,6 +96,29 @@ public class TextureTests
         Assert.Equal(Win32.GL_NEAREST, iFilter);
         Assert.False(H.Get<MenuItem>(Form, "cmdMipTrilinear").Checked);
 
+        H.Call(Form, "Exit");
+    }
+
+    [Fact]
+    public unsafe void DrawsTheOverlayInTheForeColourOverATexture()
+    {
+        CMainForm Form = H.Start();
+        CEngine Engine = H.Get<CEngine>(Form, "Engine");
+        H.Load(Form, H.Temp("t.map", "{\n\"classname\" \"worldspawn\"\n\"wad\" \"" + WAD("WAD3", "CRATE", 16, 16) + "\"\n" + H.Box(256, -32, -32, 320, 32, 32, "CRATE") + "}\n"));
+
+        // The crate's texture is the last one bound before the overlay.
+        Engine.Paint();
+        int iHeight = H.Get<PictureBox>(Form, "pic3D").ClientSize.Height;
+        byte[] Pixels = new byte[60 * 16 * 3];
+        H.Call(Engine, "MakeCurrent");
+        fixed (byte* pPixels = Pixels)
+            glReadPixels(4, iHeight - 16, 60, 16, Win32.GL_RGB, Win32.GL_UNSIGNED_BYTE, pPixels);
+        H.Call(Engine, "MakeNotCurrent");
+
+        bool bWhite = false;
+        for (int I = 0; I < Pixels.Length; I += 3)
+            bWhite |= Pixels[I] == 255 && Pixels[I + 1] == 255 && Pixels[I + 2] == 255;
+        Assert.True(bWhite);
         H.Call(Form, "Exit");
     }
 
