@@ -137,6 +137,8 @@ partial class CMAPLoader
         catch(Exception e)
         {
             txtConsole.Print("Error loading " + sFile + ": " + e.Message + "\n", Color.Red);
+            Input.Close();
+            return false;
         }
 
         Input.Close();

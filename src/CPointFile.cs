@@ -8,8 +8,13 @@ internal unsafe sealed class CPointFile
     this.Config = Config;
     this.iNumPoints = iNumPoints;
 
-    // Unmanaged buffer of iNumPoints vertices; nothing in this class frees it.
+    // Unmanaged buffer of iNumPoints vertices, freed by the finalizer.
     Vertices = (Vertex3f*)System.Runtime.InteropServices.Marshal.AllocHGlobal(sizeof(Vertex3f) * iNumPoints).ToPointer();
+  }
+
+  ~CPointFile()
+  {
+    System.Runtime.InteropServices.Marshal.FreeHGlobal((System.IntPtr)Vertices);
   }
 
   public Vertex3f* GetVertices()
@@ -31,7 +36,7 @@ internal unsafe sealed class CPointFile
     Win32.glEnableClientState(Win32.GL_VERTEX_ARRAY);
     Win32.glVertexPointer(3, Win32.GL_FLOAT, sizeof(Vertex3f), Vertices);
     Win32.glDrawArrays(Win32.GL_LINE_STRIP, 0, iNumPoints);
-    Win32.glEnableClientState(Win32.GL_VERTEX_ARRAY);
+    Win32.glDisableClientState(Win32.GL_VERTEX_ARRAY);
   }
 
   private CConfig Config;

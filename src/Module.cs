@@ -72,6 +72,8 @@ internal class Win32
     [DllImport("OPENGL32.DLL", CallingConvention = CallingConvention.StdCall)]
     public static extern void glEnableClientState(uint p0);
     [DllImport("OPENGL32.DLL", CallingConvention = CallingConvention.StdCall)]
+    public static extern void glDisableClientState(uint p0);
+    [DllImport("OPENGL32.DLL", CallingConvention = CallingConvention.StdCall)]
     public static extern unsafe int wglMakeCurrent(HDC__* p0, HGLRC__* p1);
     [DllImport("GDI32.DLL", CallingConvention = CallingConvention.StdCall)]
     public static extern unsafe int DeleteObject(void* p0);
